@@ -102,7 +102,7 @@ namespace PandaThanksBLL
             this.fontGroupBox.Location = new System.Drawing.Point(12, 12);
             this.fontGroupBox.Name = "fontGroupBox";
             this.fontGroupBox.Size = new System.Drawing.Size(492, 110);
-            this.fontGroupBox.TabIndex = 0;
+            this.fontGroupBox.TabIndex = 2;
             this.fontGroupBox.TabStop = false;
             this.fontGroupBox.Text = "字体设置";
             // 
@@ -387,7 +387,7 @@ namespace PandaThanksBLL
             this.thanksGroupBox.Location = new System.Drawing.Point(12, 189);
             this.thanksGroupBox.Name = "thanksGroupBox";
             this.thanksGroupBox.Size = new System.Drawing.Size(492, 250);
-            this.thanksGroupBox.TabIndex = 2;
+            this.thanksGroupBox.TabIndex = 0;
             this.thanksGroupBox.TabStop = false;
             this.thanksGroupBox.Text = "答谢设置";
             // 
