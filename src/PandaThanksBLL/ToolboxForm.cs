@@ -32,7 +32,7 @@ namespace PandaThanksBLL
             this.saveFolder = saveFolder;
 
             //get saveFile
-            saveFileName = saveFolder + "\\" + System.DateTime.Today.ToString("yyyyMMdd") + System.DateTime.Now.ToString("HHmmss") + ".txt";
+            saveFileName = Path.Combine(saveFolder, System.DateTime.Today.ToString("yyyyMMdd") + System.DateTime.Now.ToString("HHmmss") + ".txt");
 
             updateResultTextBoxThreadStart();
             saveLabel.Text = saveFileName;

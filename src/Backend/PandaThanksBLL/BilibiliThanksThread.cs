@@ -92,7 +92,7 @@ namespace PandaThanksBLL
                     {
                         int startOpen1 = s.IndexOf("\"cmd\":\"SEND_GIFT\"");
                         int startOpen2 = s.IndexOf("{\"info\":");
-                        if (startOpen1 < startOpen2 && startOpen1 >= 0)
+                        if (startOpen1 >= 0 && (startOpen1 < startOpen2 || startOpen2 < 0))
                         {
                             m = startOpen1;
                             string value = "{" + s.Substring(m);

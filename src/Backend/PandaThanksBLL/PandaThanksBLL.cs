@@ -151,8 +151,8 @@ namespace PandaThanksBLL
                 {
                     toolBoxForm = new ToolboxForm();
                 }
-                toolBoxForm.initOutput(isSaveRecord, saveFolderDir);
                 toolBoxForm.Show();
+                toolBoxForm.initOutput(isSaveRecord, saveFolderDir);
             }
         }
 
