@@ -37,6 +37,8 @@ namespace PandaThanksBLL.Tests
                 {
                     Assert.True(host.Has("hwnd=7 data=" + setting), setting + "\n" + host.Output);
                 }
+                host.Send("quit");
+                Assert.True(host.WaitFor("quit => 0"), host.Output);
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using Xunit;
 
@@ -11,19 +13,35 @@ namespace PandaThanksBLL.Tests
     /// </summary>
     public class RoomTests
     {
+        /// <summary>
+        /// noGiftLines: 随机浅色, 显示 1 秒, 无礼物时显示欢迎语
+        /// </summary>
+        private static string setLine(string room, string folder, int giftLimit, bool noGiftLines)
+        {
+            string random = noGiftLines ? "1{|}1" : "0{|}0";
+            string display = noGiftLines ? "1{|}10{|}1" : "10{|}10{|}0";
+            return "Set:7{|}微软雅黑{|}-1{|}30{|}100{|}-16777216{|}0{|}" + random + "{|}0{|}0{|}0{|}0{|}100{|}-16777216{|}1{|}" + room
+                + "{|}感谢$sender$赠送的$num$个$gift${|}欢迎{|}" + display + "{|}1{|}1{|}" + folder + "{|}" + giftLimit;
+        }
+
+        private static ProgramProcess liveServer(int port)
+        {
+            ProgramProcess server = new ProgramProcess("stubs/LiveServer/bin/Debug/net48/LiveServer.exe", port.ToString(), "");
+            Assert.True(server.WaitFor("ready:"), server.Output);
+            return server;
+        }
+
         private static void inRoom(int platform, string room, int giftLimit, string joined, Action<ProgramProcess, ProgramProcess, string> job)
         {
             int port = ProgramProcess.FreePort();
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            using (ProgramProcess server = new ProgramProcess("stubs/LiveServer/bin/Debug/net48/LiveServer.exe", port.ToString(), ""))
+            using (ProgramProcess server = liveServer(port))
             {
-                Assert.True(server.WaitFor("ready:"), server.Output);
                 using (ProgramProcess host = ProgramProcess.Host(platform, "http://127.0.0.1:" + port))
                 {
                     host.Send("init:7");
-                    host.Send("Set:7{|}微软雅黑{|}-1{|}30{|}100{|}-16777216{|}0{|}0{|}0{|}0{|}0{|}0{|}0{|}100{|}-16777216{|}1{|}" + room
-                        + "{|}感谢$sender$赠送的$num$个$gift${|}欢迎{|}10{|}10{|}0{|}1{|}1{|}" + folder + "{|}" + giftLimit);
+                    host.Send(setLine(room, folder, giftLimit, false));
                     host.Send("start:7");
                     Assert.True(server.WaitFor(joined), server.Output + "\n" + host.Output);
                     job(server, host, folder);
@@ -90,6 +108,22 @@ namespace PandaThanksBLL.Tests
         }
 
         [Fact]
+        public void NoGiftLinesShowInRandomLightColours()
+        {
+            inRoom(5, "10003", 0, "panda chat: joined", (server, host, folder) =>
+            {
+                host.Send(setLine("10003", folder, 0, true));
+                Assert.True(host.WaitFor("hwnd=7 data=1 欢迎"), host.Output);
+                string[] colours = host.Output.Split('\n').Where(l => l.StartsWith("hwnd=7 data=203 ")).ToArray();
+                Assert.NotEmpty(colours);
+                foreach (string colour in colours)
+                {
+                    Assert.True(Color.FromArgb(int.Parse(colour.Substring("hwnd=7 data=203 ".Length))).GetBrightness() * 240f > 140f, colour);
+                }
+            });
+        }
+
+        [Fact]
         public void StopEndsTheThread()
         {
             inRoom(5, "10002", 0, "panda chat: joined", (server, host, folder) =>
@@ -101,6 +135,26 @@ namespace PandaThanksBLL.Tests
                 Thread.Sleep(3000);
                 Assert.False(host.Has("小强"), host.Output);
             });
+        }
+
+        [Fact]
+        public void HttpGetConnectToServerForReadsPageOrAnswersEmpty()
+        {
+            int port = ProgramProcess.FreePort();
+            IWebProxy direct = WebRequest.DefaultWebProxy;
+            using (liveServer(port))
+            {
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                try
+                {
+                    Assert.Contains("var ROOMID = 123;", PandaThanksBLL.HttpGetConnectToServerFor("http://live.bilibili.com/123"));
+                    Assert.Equal("", PandaThanksBLL.HttpGetConnectToServerFor("http://live.bilibili.com/no/such/page"));
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = direct;
+                }
+            }
         }
     }
 }
