@@ -116,7 +116,7 @@ namespace PandaThanksBLL
                                 catch (Exception ex) { }
                             }
                         }
-                        outputList.Remove(outputList[i]);
+                        outputList.RemoveAt(i--);
                     }
                 }
             }

@@ -95,10 +95,17 @@ namespace PandaThanksBLL.Tests
         }
 
         [Fact]
-        public void LongzhuFlowerLimitKeepsFlowersOffTheOverlay()
+        public void LongzhuRecordsEachChatAndFlowerLimitKeepsFlowersOff()
         {
             inRoom(3, "456", GiftLimit.LONGZHU_FLOWER, "mb.tga.plu.cn/chatroom/msgs/456/", (server, host, folder) =>
             {
+                // 一次轮询取到的几条弹幕都要记录
+                string[] chats = { "一", "二", "三", "四" };
+                server.Send(string.Join("\n", chats.Select(chat => "{\"type\":\"chat\",\"msg\":{\"content\":\"" + chat + "\",\"user\":{\"username\":\"小刚\"}}}")));
+                foreach (string chat in chats)
+                {
+                    Assert.True(recordHas(folder, "] 小刚: " + chat), chat);
+                }
                 server.Send("{\"type\":\"gift\",\"msg\":{\"itemType\":\"flower\",\"number\":3,\"user\":{\"username\":\"小刚\"}}}");
                 server.Send("{\"type\":\"gift\",\"msg\":{\"itemType\":\"banana\",\"number\":1,\"user\":{\"username\":\"小刚\"}}}");
                 Assert.True(host.WaitFor("hwnd=7 data=1 感谢小刚赠送的1个香蕉"), host.Output);
