@@ -88,6 +88,13 @@ namespace PandaThanksBLL
                 // 接受礼物
                 if (ControlBLL.isOnlyGift)
                 {
+                    // 一次读到多条消息时逐条解析, 以免前面的消息被跳过
+                    int nextPos = s.IndexOf("{\"type\":", s.IndexOf("{\"type\":") + 1);
+                    if (nextPos > 0)
+                    {
+                        this.add2List(s.Substring(0, nextPos));
+                        return this.add2List(s.Substring(nextPos));
+                    }
                     int typePos = s.IndexOf("\"type\":\"206\"");
                     if (typePos < 0)
                     {

@@ -73,9 +73,10 @@ namespace PandaThanksBLL.Tests
             {
                 server.Send("{\"type\":\"206\",\"data\":{\"from\":{\"nickName\":\"小明\"},\"content\":\"50\"}}");
                 Assert.True(host.WaitFor("hwnd=7 data=1 感谢小明赠送的50个竹子"), host.Output);
-                server.Send("{\"type\":\"306\",\"data\":{\"from\":{\"nickName\":\"小明\"},\"content\":{\"name\":\"饭团\",\"count\":\"1\",\"combo\":\"3\"}}}");
+                // 礼物和其后的弹幕一次读到
+                server.Send("{\"type\":\"306\",\"data\":{\"from\":{\"nickName\":\"小明\"},\"content\":{\"name\":\"饭团\",\"count\":\"1\",\"combo\":\"3\"}}}\n"
+                    + "{\"type\":\"1\",\"data\":{\"from\":{\"nickName\":\"小明\"},\"content\":\"你好\"}}");
                 Assert.True(host.WaitFor("hwnd=7 data=1 感谢小明赠送的1个饭团 ×3\\r\\n感谢小明赠送的50个竹子"), host.Output);
-                server.Send("{\"type\":\"1\",\"data\":{\"from\":{\"nickName\":\"小明\"},\"content\":\"你好\"}}");
                 Assert.True(recordHas(folder, "] 感谢小明赠送的50个竹子"));
                 Assert.True(recordHas(folder, "] 感谢小明赠送的1个饭团 ×3"));
                 Assert.True(recordHas(folder, "] 小明: 你好"));
