@@ -71,6 +71,7 @@ namespace LiveServer
                 while (true)
                 {
                     TcpClient tcp = listener.AcceptTcpClient();
+                    NetworkStream stream = tcp.GetStream();
                     Thread session = new Thread(() =>
                     {
                         try
@@ -82,7 +83,7 @@ namespace LiveServer
                         }
                         lock (clients)
                         {
-                            clients.Remove(tcp.GetStream());
+                            clients.Remove(stream);
                         }
                         tcp.Close();
                     });
