@@ -108,6 +108,14 @@ static int remember(int hwnd, intptr_t data, char *text)
     return 1;
 }
 
+/* 示例宿主把 ASCII 交给插件时调用: 宿主从此按窄字符读取字符串 */
+void readNarrow(void)
+{
+    pthread_mutex_lock(&lock);
+    narrow = 1;
+    pthread_mutex_unlock(&lock);
+}
+
 int SendMessage(int hWnd, int Msg, int wParam, COPYDATASTRUCT *cds)
 {
     pthread_mutex_lock(&lock);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -11,6 +12,10 @@ namespace Host
     /// </summary>
     class Program
     {
+        // 宿主的窗口 (stubs/user32.c): 从此按窄字符 (ANSI) 读取字符串
+        [DllImport("User32.dll")]
+        private static extern void readNarrow();
+
         [STAThread]
         static void Main(string[] args)
         {
@@ -28,6 +33,10 @@ namespace Host
                 string line;
                 while ((line = input.ReadLine()) != null)
                 {
+                    if (line == "ASCII")
+                    {
+                        readNarrow();
+                    }
                     ui.Send(state => Console.WriteLine(line + " => " + PandaThanksBLL.PandaThanksBLL.Command(line)), null);
                 }
                 // 输入结束, 宿主退出

@@ -42,11 +42,17 @@ namespace PandaThanksBLL.Tests
             }
         }
 
-        [Fact]
-        public void StartWithUnreachableServerShowsError301()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartWithUnreachableServerShowsError301(bool ascii)
         {
             using (ProgramProcess host = ProgramProcess.Host(5, "http://127.0.0.1:" + ProgramProcess.FreePort()))
             {
+                if (ascii)
+                {
+                    host.Send("ASCII");
+                }
                 host.Send("init:7");
                 host.Send(SetLine);
                 host.Send("start:7");
