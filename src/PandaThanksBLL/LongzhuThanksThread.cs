@@ -114,14 +114,19 @@ namespace PandaThanksBLL
                         resultString = Common.Common.HttpGetConnectToServer(roomURL);
                         int resultLength = resultString.Length;
                         resultString = resultString.Replace("_c_1i90a7a(", "");
-                        if (resultLength == resultString.Length) return;
-                        resultString = resultString.Substring(0, resultString.Length - 1);
-                        JObject infoResource = null;
-                        infoResource = (JObject)JsonConvert.DeserializeObject(resultString);
-                        int count = int.Parse(infoResource["count"].ToString());
-                        next = int.Parse(infoResource["next"].ToString());
-                        from = int.Parse(infoResource["from"].ToString());
-                        JArray contents = (JArray)infoResource["msgs"];
+                        int count = 0;
+                        JArray contents = null;
+                        // 没有回调包裹的回复 (如网络波动时的空回复): 本次没有消息, 照常等待下次轮询
+                        if (resultLength != resultString.Length)
+                        {
+                            resultString = resultString.Substring(0, resultString.Length - 1);
+                            JObject infoResource = null;
+                            infoResource = (JObject)JsonConvert.DeserializeObject(resultString);
+                            count = int.Parse(infoResource["count"].ToString());
+                            next = int.Parse(infoResource["next"].ToString());
+                            from = int.Parse(infoResource["from"].ToString());
+                            contents = (JArray)infoResource["msgs"];
+                        }
 
                         //解析json到list
                         for (int i = 0; i < count; i ++)

@@ -431,6 +431,11 @@ namespace PandaThanksBLL
                             break;
                         }
                      }
+                    catch(System.IO.IOException)
+                    {
+                        // 连接断开: 交给外层报错并重连
+                        throw;
+                    }
                     catch(Exception){}
                 }
             }
@@ -447,8 +452,12 @@ namespace PandaThanksBLL
                 { 
                 }
                 System.Threading.Thread.Sleep(3000);
-                ControlBLL.stop();
-                ControlBLL.start();
+                // 期间已停止 (stop:) 就不再重连
+                if (isRunning)
+                {
+                    ControlBLL.stop();
+                    ControlBLL.start();
+                }
             }
             isRunning = false;
         }

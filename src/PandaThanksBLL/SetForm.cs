@@ -102,11 +102,19 @@ namespace PandaThanksBLL
 
         private void okButton_Click(object sender, EventArgs e)
         {
+            // 数字框 (confirm 里也按数字读取) 不是数字时不应用设置, 对话框保持打开
+            int showSecond, showSize, alpha;
+            if (!int.TryParse(showSecondTextBox.Text.Trim(), out showSecond) || !int.TryParse(showSizeTextBox.Text.Trim(), out showSize)
+                || !int.TryParse(foreColorAplha.Text, out alpha) || !int.TryParse(backGroundAlpha.Text, out alpha) || !int.TryParse(outLineAlpha.Text, out alpha))
+            {
+                MessageBox.Show("显示秒数, 显示条数和透明度请填写数字");
+                return;
+            }
             PandaThanksBLL.RoomName = roomNameTextBox.Text.Trim();
             PandaThanksBLL.ThanksString = thanksStringTextBox.Text.Trim();
             PandaThanksBLL.NoThanksString = noThanksStringTextBox.Text.Trim();
-            PandaThanksBLL.ShowSecond = int.Parse(showSecondTextBox.Text.Trim());
-            PandaThanksBLL.ShowSize = int.Parse(showSizeTextBox.Text.Trim());
+            PandaThanksBLL.ShowSecond = showSecond;
+            PandaThanksBLL.ShowSize = showSize;
             PandaThanksBLL.isNoThanks = noThanksStringCheckBox.Checked;
             PandaThanksBLL.isUseToolBox = useToolBoxCheckBox.Checked;
             PandaThanksBLL.isSaveRecord = toolboxSaveRecordCheckBox.Checked;
@@ -117,7 +125,8 @@ namespace PandaThanksBLL
             PandaThanksBLL.giftLimitMode = giftLimitLongzhuFlowerRadioButton.Checked ? GiftLimit.LONGZHU_FLOWER : GiftLimit.NONE;
             PandaThanksBLL.isASCII = usUnicoideCheckbox.Checked;
 
-            PandaThanksBLL.confirm(hwnd);
+            // 设置发给这个窗体所属的窗口
+            PandaThanksBLL.confirm(PandaThanksBLL.blls.Find(b => b.form == this).hwnd);
             this.DialogResult = DialogResult.OK;
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -61,7 +62,7 @@ namespace PandaThanksBLL.Tests
             Assert.Equal(0, PandaThanksBLL.Command("debuginit"));
         }
 
-        private static int showFormPressing(bool ok)
+        private static int showFormPressing(bool ok, string showSize = "4")
         {
             PandaThanksBLL.Command("init:0");
             SetForm f = PandaThanksBLL.form.form;
@@ -71,7 +72,7 @@ namespace PandaThanksBLL.Tests
             {
                 timer.Stop();
                 f.roomNameTextBox.Text = "  67890 ";
-                f.showSizeTextBox.Text = "4";
+                f.showSizeTextBox.Text = showSize;
                 f.giftLimitNoneRadioButton.Checked = true;
                 (ok ? f.AcceptButton : f.CancelButton).PerformClick();
             };
@@ -94,6 +95,30 @@ namespace PandaThanksBLL.Tests
         {
             PandaThanksBLL.Command(SetLine);
             Assert.Equal(1, showFormPressing(false));
+            Assert.Equal("12345", PandaThanksBLL.RoomName);
+            Assert.Equal(5, PandaThanksBLL.ShowSize);
+        }
+
+        [Fact]
+        public void ShowFormOkWithoutNumberKeepsDialogOpenAndFields()
+        {
+            PandaThanksBLL.Command("init:0");
+            PandaThanksBLL.Command(SetLine);
+            // 关掉提示框, 再取消仍然打开的对话框
+            Timer answer = new Timer();
+            answer.Interval = 1000;
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(o => o != PandaThanksBLL.form.form).ToList())
+                {
+                    box.Close();
+                    PandaThanksBLL.form.form.CancelButton.PerformClick();
+                }
+            };
+            answer.Start();
+            int result = showFormPressing(true, "");
+            answer.Stop();
+            Assert.Equal(1, result);
             Assert.Equal("12345", PandaThanksBLL.RoomName);
             Assert.Equal(5, PandaThanksBLL.ShowSize);
         }

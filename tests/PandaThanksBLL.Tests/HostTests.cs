@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace PandaThanksBLL.Tests
@@ -19,6 +21,8 @@ namespace PandaThanksBLL.Tests
                     host.Send("ASCII");
                 }
                 host.Send("init:7");
+                // 第二个窗口不能占用第一个的设置窗体
+                host.Send("init:8");
                 host.Send(SetLine);
                 host.Send("ShowForm:7");
                 Assert.True(host.PressReturnUntil("ShowForm:7 => 0"), host.Output);
@@ -57,6 +61,28 @@ namespace PandaThanksBLL.Tests
                 host.Send(SetLine);
                 host.Send("start:7");
                 Assert.True(host.WaitFor("hwnd=7 data=1 错误301"), host.Output);
+            }
+        }
+
+        [Fact]
+        public void StartAfterStopShowsToolboxAndStopEndsRetries()
+        {
+            using (ProgramProcess host = ProgramProcess.Host(5, "http://127.0.0.1:" + ProgramProcess.FreePort()))
+            {
+                host.Send("init:7");
+                host.Send(SetLine.Replace("{|}1{|}0{|}0{|}{|}0", "{|}1{|}1{|}0{|}{|}0"));
+                host.Send("stop:7");
+                host.Send("start:7");
+                Assert.True(host.WaitFor("start:7 => 0", 10), host.Output);
+                Assert.True(host.WaitFor("hwnd=7 data=200 Record"), host.Output);
+
+                // 停止之后不再重连 (每次重连间隔 3 秒)
+                Assert.True(host.WaitFor("hwnd=7 data=200 错误301"), host.Output);
+                host.Send("stop:7");
+                Thread.Sleep(4000);
+                int retries = host.Output.Split('\n').Count(l => l.StartsWith("hwnd=7 data=200 错误301"));
+                Thread.Sleep(3500);
+                Assert.Equal(retries, host.Output.Split('\n').Count(l => l.StartsWith("hwnd=7 data=200 错误301")));
             }
         }
     }

@@ -84,7 +84,7 @@ namespace PandaThanksBLL.Tests
         }
 
         [Fact]
-        public void BilibiliThanksLoneGiftAndRecordsChat()
+        public void BilibiliThanksEachGiftOnceAndRecordsChat()
         {
             inRoom(6, "123", 0, "bilibili chat: joined room 123", (server, host, folder) =>
             {
@@ -92,6 +92,13 @@ namespace PandaThanksBLL.Tests
                 Assert.True(host.WaitFor("hwnd=7 data=1 感谢小红赠送的2个辣条"), host.Output);
                 server.Send("{\"info\":[[0],\"你好\",[1,\"小红\"]],\"cmd\":\"DANMU_MSG\",\"roomid\":123}");
                 Assert.True(recordHas(folder, "] 小红: 你好"));
+                // 一次读到两个礼物, 显示 1 秒后过期: 之后较短的读取不能再解析出缓冲里旧的礼物
+                host.Send(setLine("123", folder, 0, true));
+                server.Send("{\"cmd\":\"SEND_GIFT\",\"data\":{\"giftName\":\"亿圆\",\"num\":1,\"uname\":\"小红\",\"timestamp\":1765380001},\"roomid\":123}\n"
+                    + "{\"cmd\":\"SEND_GIFT\",\"data\":{\"giftName\":\"小心心\",\"num\":3,\"uname\":\"小红\",\"timestamp\":1765380002},\"roomid\":123}");
+                Assert.True(recordHas(folder, "] 感谢小红赠送的3个小心心"));
+                Thread.Sleep(5000);
+                Assert.Single(Directory.GetFiles(folder, "*.txt").SelectMany(f => File.ReadAllLines(f)).Where(l => l.EndsWith("] 感谢小红赠送的3个小心心")));
             });
         }
 
@@ -129,6 +136,36 @@ namespace PandaThanksBLL.Tests
                     Assert.True(Color.FromArgb(int.Parse(colour.Substring("hwnd=7 data=203 ".Length))).GetBrightness() * 240f > 140f, colour);
                 }
             });
+        }
+
+        /// <summary>
+        /// 直播间服务器断开后重新上线: 监听线程报错并重连 (熊猫, Bilibili) 或继续轮询 (龙珠), 之后的礼物照常答谢
+        /// </summary>
+        [Theory]
+        [InlineData(5, "10004", "panda chat: joined", "{\"type\":\"206\",\"data\":{\"from\":{\"nickName\":\"小华\"},\"content\":\"5\"}}", "感谢小华赠送的5个竹子")]
+        [InlineData(6, "124", "bilibili chat: joined room 124", "{\"cmd\":\"SEND_GIFT\",\"data\":{\"giftName\":\"辣条\",\"num\":1,\"uname\":\"小华\",\"timestamp\":1765380000},\"roomid\":124}", "感谢小华赠送的1个辣条")]
+        [InlineData(3, "457", "mb.tga.plu.cn/chatroom/msgs/457/", "{\"type\":\"gift\",\"msg\":{\"itemType\":\"banana\",\"number\":1,\"user\":{\"username\":\"小华\"}}}", "感谢小华赠送的1个香蕉")]
+        public void RoomIsListenedAgainAfterServerRestart(int platform, string room, string joined, string gift, string thanks)
+        {
+            int port = ProgramProcess.FreePort();
+            using (ProgramProcess host = ProgramProcess.Host(platform, "http://127.0.0.1:" + port))
+            {
+                using (ProgramProcess server = liveServer(port))
+                {
+                    host.Send("init:7");
+                    host.Send(setLine(room, "", 0, false).Replace("{|}1{|}1{|}{|}", "{|}0{|}0{|}{|}"));
+                    host.Send("start:7");
+                    Assert.True(server.WaitFor(joined), server.Output + "\n" + host.Output);
+                }
+                // 服务器停机长于一次轮询的间隔
+                Thread.Sleep(3000);
+                using (ProgramProcess server = liveServer(port))
+                {
+                    Assert.True(server.WaitFor(joined), server.Output + "\n" + host.Output);
+                    server.Send(gift);
+                    Assert.True(host.WaitFor("hwnd=7 data=1 " + thanks), host.Output);
+                }
+            }
         }
 
         [Fact]

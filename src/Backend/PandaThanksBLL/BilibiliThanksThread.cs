@@ -59,7 +59,8 @@ namespace PandaThanksBLL
             Byte[] _readBuffer = new Byte[data.Length];
 
 
-            for (int i = 0, j = 0; i < data.Length; i++)
+            int j = 0;
+            for (int i = 0; i < length; i++)
             {
                 // 从包体第一个大括号开始
                 if (data[i] == 123 && !isMsgStart)
@@ -77,7 +78,7 @@ namespace PandaThanksBLL
                 return "none";
             }
 
-            str = System.Text.Encoding.UTF8.GetString(_readBuffer);
+            str = System.Text.Encoding.UTF8.GetString(_readBuffer, 0, j);
                 return str;
         }
 
@@ -420,6 +421,11 @@ namespace PandaThanksBLL
                             break;
                         }
                     }
+                    catch (System.IO.IOException)
+                    {
+                        // 连接断开: 交给外层报错并重连
+                        throw;
+                    }
                     catch (Exception e)
                     {
                         continue;
@@ -437,8 +443,12 @@ namespace PandaThanksBLL
                 }
                 catch (Exception e1){ }
                 System.Threading.Thread.Sleep(3000);
-                ControlBLL.stop();
-                ControlBLL.start();
+                // 期间已停止 (stop:) 就不再重连
+                if (isRunning)
+                {
+                    ControlBLL.stop();
+                    ControlBLL.start();
+                }
             }
 
             isRunning = false;

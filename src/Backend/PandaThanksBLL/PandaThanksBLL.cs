@@ -76,6 +76,8 @@ namespace PandaThanksBLL
             if (!isOk)
             {
                 SetForm.hwnd = value;
+                // 每个窗口一个设置窗体, 不改动已登记的窗口
+                form = new BLLForm();
                 form.hwnd = value;
                 form.form.usUnicoideCheckbox.Checked = isASCII;
                 blls.Add(form);
@@ -216,6 +218,8 @@ namespace PandaThanksBLL
                             if(toolBoxForm != null)
                             {
                                 toolBoxForm.Close();
+                                // 关闭后的窗体已释放, 下次 start 时重新创建
+                                toolBoxForm = null;
                             }
                             break;
                         }
