@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -78,11 +79,12 @@ namespace PandaThanksBLL.Tests
 
                 // 停止之后不再重连 (每次重连间隔 3 秒)
                 Assert.True(host.WaitFor("hwnd=7 data=200 错误301"), host.Output);
+                Func<int> errors = () => host.Output.Split('\n').Count(l => l.StartsWith("hwnd=7 data=200 错误301"));
                 host.Send("stop:7");
                 Thread.Sleep(4000);
-                int retries = host.Output.Split('\n').Count(l => l.StartsWith("hwnd=7 data=200 错误301"));
+                int retries = errors();
                 Thread.Sleep(3500);
-                Assert.Equal(retries, host.Output.Split('\n').Count(l => l.StartsWith("hwnd=7 data=200 错误301")));
+                Assert.Equal(retries, errors());
             }
         }
     }
