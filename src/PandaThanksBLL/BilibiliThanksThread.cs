@@ -102,7 +102,7 @@ namespace PandaThanksBLL
                             {
                                 return false;
                             }
-                            string reaminValue = value.Substring(sn + (roomId + "}").Length);
+                            string remainValue = value.Substring(sn + (roomId + "}").Length);
                             value = value.Substring(0, sn + (roomId + "}").Length);
                             Newtonsoft.Json.Linq.JObject jsonObj = null;
                             // 解析 json 数据
@@ -159,7 +159,7 @@ namespace PandaThanksBLL
 
                             ToolboxForm.add2OutputList(data);
                             // 若消息中存在第二个json内容，必须要递归解析
-                            add2List(roomId, reaminValue);
+                            add2List(roomId, remainValue);
 
                             return true;
                         }
@@ -180,7 +180,7 @@ namespace PandaThanksBLL
                             {
                                 return false;
                             }
-                            string reaminValue = value.Substring(sn + (roomId + "}").Length);
+                            string remainValue = value.Substring(sn + (roomId + "}").Length);
                             value = value.Substring(0, sn + (roomId + "}").Length);
 
 
@@ -222,7 +222,7 @@ namespace PandaThanksBLL
                                 chatList.Add(data);
                             }
                             // 若消息中存在第二个json内容，必须要递归解析
-                            add2List(roomId, reaminValue);
+                            add2List(roomId, remainValue);
                             return true;
                         }
                     }
@@ -241,11 +241,11 @@ namespace PandaThanksBLL
 
         public override void start()
         {
-            var socketPort = 0;
+            var checkNothanksRecentTime = 0;
 
             try
             {
-                socketPort = 0;
+                checkNothanksRecentTime = 0;
 
                 isRunning = true;
 
@@ -311,15 +311,15 @@ namespace PandaThanksBLL
                 {
                     revRoomData[i] = roomData[roomData.Length - i - 1];
                 }
-                byte[] toSenData = new byte[12];
+                byte[] toSendData = new byte[12];
                 for (int i = 0; i < 12; i++)
                 {
-                    toSenData[i] = 0x0;
+                    toSendData[i] = 0x0;
                 }
 
-                firstData.CopyTo(toSenData, 0);
-                revRoomData.CopyTo(toSenData, 8 - revRoomData.Length);
-                stream.Write(toSenData, 0, toSenData.Length);
+                firstData.CopyTo(toSendData, 0);
+                revRoomData.CopyTo(toSendData, 8 - revRoomData.Length);
+                stream.Write(toSendData, 0, toSendData.Length);
 
                 Byte[] data = new byte[2048];
                 int length = stream.Read(data, 0, data.Length);
@@ -335,8 +335,8 @@ namespace PandaThanksBLL
                     try
                     {
                         updatePara();
-                        Byte[] firstData2 = new Byte[] { 0x1, 0x2, 0x0, 0x4 };
-                        stream.Write(firstData2, 0, firstData2.Length);
+                        Byte[] heartBuffer = new Byte[] { 0x1, 0x2, 0x0, 0x4 };
+                        stream.Write(heartBuffer, 0, heartBuffer.Length);
 
                         length = stream.Read(data, 0, data.Length);
 
@@ -347,7 +347,7 @@ namespace PandaThanksBLL
                         }
 
                         ArrayList outputList = new ArrayList();
-                        ArrayList hasOutputList = new ArrayList();
+                        ArrayList removeList = new ArrayList();
                         for (int i = 0; i < ControlBLL.list.Count; i++)
                         {
                             Data temp = (Data)ControlBLL.list[i];
@@ -356,7 +356,7 @@ namespace PandaThanksBLL
 
                             if (temp.isShowed && timeStamp - temp.sendTime > showSecond)
                             {
-                                hasOutputList.Add(temp);
+                                removeList.Add(temp);
                             }
                             else if (outputList.Count < showSize)
                             {
@@ -368,7 +368,7 @@ namespace PandaThanksBLL
                                     {
                                         if (item.userName == temp.userName && item.giftNumber == temp.giftNumber)
                                         {
-                                            hasOutputList.Add(item);
+                                            removeList.Add(item);
                                             outputList.Remove(item);
                                             break;
                                         }
@@ -384,26 +384,26 @@ namespace PandaThanksBLL
                             }
                         }
 
-                        for (int i = hasOutputList.Count - 1; i >= 0; i--)
+                        for (int i = removeList.Count - 1; i >= 0; i--)
                         {
-							ControlBLL.list.Remove(hasOutputList[i]);
+							ControlBLL.list.Remove(removeList[i]);
                         }
 
                         String result = ControlBLL.getShowString(outputList);
 
                         if (result.Length == 0 && isNoThanks)
                         {
-                            if (socketPort == 0 || socketPort > 6)
+                            if (checkNothanksRecentTime == 0 || checkNothanksRecentTime > 6)
                             {
                                 result = ControlBLL.getRandomThanksString(noThanksString, "o(∩_∩)o 哈哈欢迎送礼物o(∩_∩)o ");
                                 PandaThanksBLL.SetCurrentStr(hwnd, result);
-                                socketPort = 0;
+                                checkNothanksRecentTime = 0;
                             }
-                            socketPort++;
+                            checkNothanksRecentTime++;
                         }
                         else
                         {
-                            socketPort = 0;
+                            checkNothanksRecentTime = 0;
                             PandaThanksBLL.SetCurrentStr(hwnd, result);
                         }
 

@@ -181,11 +181,11 @@ namespace PandaThanksBLL
         /// <param name="s"></param>
         public static void addInfo2List(String s)
         {
-            Data continData = new Data();
-            continData.giftNumber = -1;
-            continData.showString = s;
+            Data data = new Data();
+            data.giftNumber = -1;
+            data.showString = s;
 
-            list.Add(continData);
+            list.Add(data);
         }
 
         /// <summary>

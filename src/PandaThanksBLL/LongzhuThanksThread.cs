@@ -76,7 +76,7 @@ namespace PandaThanksBLL
         {
             try 
             {
-                int count0 = 0;
+                int checkNothanksRecentTime = 0;
                 isRunning = true;
 
                 initDict();
@@ -239,17 +239,17 @@ namespace PandaThanksBLL
                         string showString = ControlBLL.getShowString(showList);
                         if (showString.Length == 0 && isNoThanks)
                         {
-                            if (count0 == 0 || count0 > 6)
+                            if (checkNothanksRecentTime == 0 || checkNothanksRecentTime > 6)
                             {
                                 showString = ControlBLL.getRandomThanksString(noThanksString, "o(∩_∩)o 哈哈欢迎送礼物o(∩_∩)o ");
                                 PandaThanksBLL.SetCurrentStr(hwnd,showString);
-                                count0 = 0;
+                                checkNothanksRecentTime = 0;
                             }
-                            count0 ++;
+                            checkNothanksRecentTime ++;
                         }
                         else
                         {
-                            count0 = 0;
+                            checkNothanksRecentTime = 0;
                             PandaThanksBLL.SetCurrentStr(hwnd,showString);
                         }
                         

@@ -79,7 +79,7 @@ namespace PandaThanksBLL
                 // 每个窗口一个设置窗体, 不改动已登记的窗口
                 form = new BLLForm();
                 form.hwnd = value;
-                form.form.usUnicoideCheckbox.Checked = isASCII;
+                form.form.useASCIICheckBox.Checked = isASCII;
                 blls.Add(form);
             }
         }
@@ -174,9 +174,9 @@ namespace PandaThanksBLL
                 }
                 if (command == "quit")
                 {
-                    foreach (BLLForm temp1 in blls)
+                    foreach (BLLForm bll in blls)
                     {
-                        temp1.form.Close();
+                        bll.form.Close();
                     }
                     return 0;
                 }
@@ -194,12 +194,12 @@ namespace PandaThanksBLL
                 {
                     String hwndStr = command.Substring("start:".Length);
                     int hwnd = int.Parse(hwndStr);
-                    foreach (BLLForm temp1 in blls)
+                    foreach (BLLForm bll in blls)
                     {
-                        if (temp1.hwnd == hwnd)
+                        if (bll.hwnd == hwnd)
                         {
-                            temp1.form.Stop();
-                            temp1.form.Start();
+                            bll.form.Stop();
+                            bll.form.Start();
                             startToolBox();
                             break;
                         }
@@ -210,11 +210,11 @@ namespace PandaThanksBLL
                 {
                     String hwndStr = command.Substring("stop:".Length);
                     int hwnd = int.Parse(hwndStr);
-                    foreach (BLLForm temp1 in blls)
+                    foreach (BLLForm bll in blls)
                     {
-                        if (temp1.hwnd == hwnd)
+                        if (bll.hwnd == hwnd)
                         {
-                            temp1.form.Stop();
+                            bll.form.Stop();
                             if(toolBoxForm != null)
                             {
                                 toolBoxForm.Close();
@@ -232,13 +232,13 @@ namespace PandaThanksBLL
                     String hwndStr = command.Substring("ShowForm:".Length);
                     int hwnd = int.Parse(hwndStr);
                     bool isHas = false;
-                    BLLForm tempp = new BLLForm();
-                    foreach (BLLForm temp1 in blls)
+                    BLLForm target = new BLLForm();
+                    foreach (BLLForm bll in blls)
                     {
-                        if (temp1.hwnd == hwnd)
+                        if (bll.hwnd == hwnd)
                         {
                             isHas = true;
-                            tempp = temp1;
+                            target = bll;
                             break;
                         }
                     }
@@ -247,10 +247,10 @@ namespace PandaThanksBLL
                         return 10;
                     }
 
-                    tempp.form.ShowIcon = false;
-                    tempp.form.usUnicoideCheckbox.Checked = isASCII;
-                    tempp.form.refreshOutLineState();
-                    if (tempp.form.ShowDialog() != DialogResult.OK)
+                    target.form.ShowIcon = false;
+                    target.form.useASCIICheckBox.Checked = isASCII;
+                    target.form.refreshOutLineState();
+                    if (target.form.ShowDialog() != DialogResult.OK)
                     {
                         return 1;
                     }
@@ -263,14 +263,14 @@ namespace PandaThanksBLL
                     String subcmd = command.Substring("Set:".Length);
                     String[] split = subcmd.Split(new string[] { "{|}" }, StringSplitOptions.None);
                     int hwnd = int.Parse(split[0]);
-                    BLLForm tempp = new BLLForm();
+                    BLLForm target = new BLLForm();
                     bool isHas = false;
-                    foreach (BLLForm temp1 in blls)
+                    foreach (BLLForm bll in blls)
                     {
-                        if (temp1.hwnd == hwnd)
+                        if (bll.hwnd == hwnd)
                         {
                             isHas = true;
-                            tempp = temp1;
+                            target = bll;
                             break;
                         }
                     }
@@ -280,51 +280,51 @@ namespace PandaThanksBLL
                     }
 
                     // 设置值
-                    tempp.form.fontButton.Text = split[1];
-                    tempp.form.foreColorPanel.BackColor = System.Drawing.Color.FromArgb(int.Parse(split[2]));
-                    tempp.form.foreColorDialog.Color = tempp.form.foreColorPanel.BackColor;
-                    tempp.form.sizeNumericUpDown.Value = int.Parse(split[3]);
-                    tempp.form.foreColorAplha.Text = split[4];
-                    tempp.form.backgroundPanel.BackColor = Color.FromArgb(int.Parse(split[5]));
-                    tempp.form.backgroundColorDialog.Color = tempp.form.backgroundPanel.BackColor;
-                    tempp.form.backGroundAlpha.Text = split[6];
-                    tempp.form.randomColorCheckBox.Checked = split[7] == "1";
-                    tempp.form.randomColorType.Enabled = tempp.form.randomColorCheckBox.Checked;
+                    target.form.fontButton.Text = split[1];
+                    target.form.foreColorPanel.BackColor = System.Drawing.Color.FromArgb(int.Parse(split[2]));
+                    target.form.foreColorDialog.Color = target.form.foreColorPanel.BackColor;
+                    target.form.sizeNumericUpDown.Value = int.Parse(split[3]);
+                    target.form.foreColorAlpha.Text = split[4];
+                    target.form.backgroundPanel.BackColor = Color.FromArgb(int.Parse(split[5]));
+                    target.form.backgroundColorDialog.Color = target.form.backgroundPanel.BackColor;
+                    target.form.backGroundAlpha.Text = split[6];
+                    target.form.randomColorCheckBox.Checked = split[7] == "1";
+                    target.form.randomColorType.Enabled = target.form.randomColorCheckBox.Checked;
 
                     int randomModeType = int.Parse(split[8]);
-                    tempp.form.randomColorType.SelectedIndex = randomModeType;
+                    target.form.randomColorType.SelectedIndex = randomModeType;
 
-                    tempp.form.isB.Checked = split[9] == "1";
-                    tempp.form.isI.Checked = split[10] == "1";
-                    tempp.form.isU.Checked = split[11] == "1";
-                    tempp.form.useOutLineCheckBox.Checked = split[12] == "1";
+                    target.form.isB.Checked = split[9] == "1";
+                    target.form.isI.Checked = split[10] == "1";
+                    target.form.isU.Checked = split[11] == "1";
+                    target.form.useOutLineCheckBox.Checked = split[12] == "1";
 
-                    tempp.form.outLineAlpha.Text = split[13];
-                    tempp.form.outlineColorPanel.BackColor = Color.FromArgb(int.Parse(split[14]));
-                    tempp.form.outLineColorDialog.Color = tempp.form.outlineColorPanel.BackColor;
-                    tempp.form.outlineSizeValue.Value = int.Parse(split[15]);
-                    tempp.form.roomNameTextBox.Text = split[16].Trim();
-                    tempp.form.thanksStringTextBox.Text = split[17].Trim();
-                    tempp.form.noThanksStringTextBox.Text = split[18].Trim();
-                    tempp.form.showSecondTextBox.Text = split[19].Trim();
-                    tempp.form.showSizeTextBox.Text = split[20].Trim();
-                    tempp.form.noThanksStringCheckBox.Checked = int.Parse(split[21].Trim()) > 0;
-                    tempp.form.useToolBoxCheckBox.Checked = int.Parse(split[22].Trim()) > 0;
-                    tempp.form.toolboxSaveRecordCheckBox.Checked = int.Parse(split[23].Trim()) > 0;
-                    tempp.form.toolboxFolderLabel.Text = split[24].Trim();
-                    if(Common.Common.isEmptyString(tempp.form.toolboxFolderLabel.Text))
+                    target.form.outLineAlpha.Text = split[13];
+                    target.form.outlineColorPanel.BackColor = Color.FromArgb(int.Parse(split[14]));
+                    target.form.outLineColorDialog.Color = target.form.outlineColorPanel.BackColor;
+                    target.form.outlineSizeValue.Value = int.Parse(split[15]);
+                    target.form.roomNameTextBox.Text = split[16].Trim();
+                    target.form.thanksStringTextBox.Text = split[17].Trim();
+                    target.form.noThanksStringTextBox.Text = split[18].Trim();
+                    target.form.showSecondTextBox.Text = split[19].Trim();
+                    target.form.showSizeTextBox.Text = split[20].Trim();
+                    target.form.noThanksStringCheckBox.Checked = int.Parse(split[21].Trim()) > 0;
+                    target.form.useToolBoxCheckBox.Checked = int.Parse(split[22].Trim()) > 0;
+                    target.form.toolboxSaveRecordCheckBox.Checked = int.Parse(split[23].Trim()) > 0;
+                    target.form.toolboxFolderLabel.Text = split[24].Trim();
+                    if(Common.Common.isEmptyString(target.form.toolboxFolderLabel.Text))
                     {
-                        tempp.form.toolboxFolderLabel.Text = Common.Common.GetMyDocumentDir();
+                        target.form.toolboxFolderLabel.Text = Common.Common.GetMyDocumentDir();
                     }
 
                     giftLimitMode = int.Parse(split[25].Trim());
                     switch (giftLimitMode)
                     {
                         case 31:
-                            tempp.form.giftLimitLongzhuFlowerRadioButton.Checked = true;
+                            target.form.giftLimitLongzhuFlowerRadioButton.Checked = true;
                             break;
                         default:
-                            tempp.form.giftLimitNoneRadioButton.Checked = true;
+                            target.form.giftLimitNoneRadioButton.Checked = true;
                             break;
                     }
                     RoomName = split[16].Trim();
@@ -333,8 +333,8 @@ namespace PandaThanksBLL
                     ShowSecond = int.Parse(split[19].Trim());
                     ShowSize = int.Parse(split[20].Trim());
                     isNoThanks = int.Parse(split[21].Trim()) > 0;
-                    isUseToolBox = tempp.form.useToolBoxCheckBox.Checked;
-                    isSaveRecord = tempp.form.toolboxSaveRecordCheckBox.Checked;
+                    isUseToolBox = target.form.useToolBoxCheckBox.Checked;
+                    isSaveRecord = target.form.toolboxSaveRecordCheckBox.Checked;
                     saveFolderDir = split[24].Trim();
                 }
             }
@@ -353,14 +353,14 @@ namespace PandaThanksBLL
 
         public static void confirm(int hwnd)
         {
-            BLLForm temp = null;
+            BLLForm target = null;
             bool isok = false;
-            foreach (BLLForm temp1 in PandaThanksBLL.blls)
+            foreach (BLLForm bll in PandaThanksBLL.blls)
             {
-                if (temp1.hwnd == hwnd)
+                if (bll.hwnd == hwnd)
                 {
                     isok = true;
-                    temp = temp1;
+                    target = bll;
                     break;
                 }
             }
@@ -378,32 +378,32 @@ namespace PandaThanksBLL
                 SendMyMess(hwnd, WM_CLOSEASCII, 0, "");
             }
 
-            SetString(hwnd, "font", temp.form.fontButton.Text);
-            SetInt(hwnd, "fontSize", (int)temp.form.sizeNumericUpDown.Value);
-            SetInt(hwnd, "textOpacity", Int32.Parse(temp.form.foreColorAplha.Text));
-            SetColor(hwnd, "color", temp.form.foreColorPanel.BackColor);
-            SetColor(hwnd, "backgroundColor", temp.form.backgroundPanel.BackColor);
-            SetInt(hwnd, "backgroundOpacity", Int32.Parse(temp.form.backGroundAlpha.Text));
-            SetInt(hwnd, "bold", temp.form.isB.Checked ? 1 : 0);
-            SetInt(hwnd, "italic", temp.form.isI.Checked ? 1 : 0);
-            SetInt(hwnd, "underline", temp.form.isU.Checked ? 1 : 0);
-            SetInt(hwnd, "outline", temp.form.useOutLineCheckBox.Checked ? 1 : 0);
-            SetInt(hwnd, "outlineOpacity", Int32.Parse(temp.form.outLineAlpha.Text));
-            SetColor(hwnd, "outlineColor", temp.form.outlineColorPanel.BackColor);
-            SetInt(hwnd, "outlineSize", (int)temp.form.outlineSizeValue.Value);
-            SetInt(hwnd, "RandomModeType", temp.form.randomColorType.SelectedIndex);
-            SetInt(hwnd, "RandomColor", temp.form.randomColorCheckBox.Checked ? 1 : 0);
+            SetString(hwnd, "font", target.form.fontButton.Text);
+            SetInt(hwnd, "fontSize", (int)target.form.sizeNumericUpDown.Value);
+            SetInt(hwnd, "textOpacity", Int32.Parse(target.form.foreColorAlpha.Text));
+            SetColor(hwnd, "color", target.form.foreColorPanel.BackColor);
+            SetColor(hwnd, "backgroundColor", target.form.backgroundPanel.BackColor);
+            SetInt(hwnd, "backgroundOpacity", Int32.Parse(target.form.backGroundAlpha.Text));
+            SetInt(hwnd, "bold", target.form.isB.Checked ? 1 : 0);
+            SetInt(hwnd, "italic", target.form.isI.Checked ? 1 : 0);
+            SetInt(hwnd, "underline", target.form.isU.Checked ? 1 : 0);
+            SetInt(hwnd, "outline", target.form.useOutLineCheckBox.Checked ? 1 : 0);
+            SetInt(hwnd, "outlineOpacity", Int32.Parse(target.form.outLineAlpha.Text));
+            SetColor(hwnd, "outlineColor", target.form.outlineColorPanel.BackColor);
+            SetInt(hwnd, "outlineSize", (int)target.form.outlineSizeValue.Value);
+            SetInt(hwnd, "RandomModeType", target.form.randomColorType.SelectedIndex);
+            SetInt(hwnd, "RandomColor", target.form.randomColorCheckBox.Checked ? 1 : 0);
 
-            SetString(hwnd, "room_name", temp.form.roomNameTextBox.Text);
-            SetString(hwnd, "thanks_string", temp.form.thanksStringTextBox.Text);
-            SetString(hwnd, "no_thanks_string", temp.form.noThanksStringTextBox.Text);
+            SetString(hwnd, "room_name", target.form.roomNameTextBox.Text);
+            SetString(hwnd, "thanks_string", target.form.thanksStringTextBox.Text);
+            SetString(hwnd, "no_thanks_string", target.form.noThanksStringTextBox.Text);
 
-            SetInt(hwnd, "show_second",Int32.Parse(temp.form.showSecondTextBox.Text));
-            SetInt(hwnd, "show_size", Int32.Parse(temp.form.showSizeTextBox.Text));
-            SetInt(hwnd, "is_no_thanks", temp.form.noThanksStringCheckBox.Checked ? 1 : 0);
-            SetInt(hwnd, "is_use_toolbox", temp.form.useToolBoxCheckBox.Checked ? 1 : 0);
-            SetInt(hwnd, "is_save_record", temp.form.toolboxSaveRecordCheckBox.Checked ? 1 : 0);
-            SetString(hwnd, "save_folder", temp.form.toolboxFolderLabel.Text.Contains("未选择") ? "" : temp.form.toolboxFolderLabel.Text);
+            SetInt(hwnd, "show_second",Int32.Parse(target.form.showSecondTextBox.Text));
+            SetInt(hwnd, "show_size", Int32.Parse(target.form.showSizeTextBox.Text));
+            SetInt(hwnd, "is_no_thanks", target.form.noThanksStringCheckBox.Checked ? 1 : 0);
+            SetInt(hwnd, "is_use_toolbox", target.form.useToolBoxCheckBox.Checked ? 1 : 0);
+            SetInt(hwnd, "is_save_record", target.form.toolboxSaveRecordCheckBox.Checked ? 1 : 0);
+            SetString(hwnd, "save_folder", target.form.toolboxFolderLabel.Text.Contains("未选择") ? "" : target.form.toolboxFolderLabel.Text);
             SetInt(hwnd, "gift_limit_mode",  giftLimitMode);
         }
 

@@ -277,10 +277,10 @@ namespace PandaThanksBLL
                 robj = JsonConvert.DeserializeObject(result) as JObject;
                 receiveInfoRoot = (JObject)robj["data"];
                 JArray roomList = (JArray)robj["data"]["chat_addr_list"];
-                String[] stStr = ((String)roomList[0]).ToString().Split(':');
+                String[] hostAndPort = ((String)roomList[0]).ToString().Split(':');
  
-                String hostIP = stStr[0];
-                String port = stStr[1];
+                String hostIP = hostAndPort[0];
+                String port = hostAndPort[1];
                 String rid = receiveInfoRoot["rid"].ToString();
                 String appid = receiveInfoRoot["appid"].ToString();
                 String sign = receiveInfoRoot["sign"].ToString();

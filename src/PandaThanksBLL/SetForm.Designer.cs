@@ -23,7 +23,7 @@ namespace PandaThanksBLL
             this.label3 = new System.Windows.Forms.Label();
             this.foreColorPanel = new System.Windows.Forms.Panel();
             this.label4 = new System.Windows.Forms.Label();
-            this.foreColorAplha = new System.Windows.Forms.TextBox();
+            this.foreColorAlpha = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.backgroundPanel = new System.Windows.Forms.Panel();
             this.label6 = new System.Windows.Forms.Label();
@@ -62,7 +62,7 @@ namespace PandaThanksBLL
             this.giftLimitGroupBox = new System.Windows.Forms.GroupBox();
             this.giftLimitNoneRadioButton = new System.Windows.Forms.RadioButton();
             this.giftLimitLongzhuFlowerRadioButton = new System.Windows.Forms.RadioButton();
-            this.usUnicoideCheckbox = new System.Windows.Forms.CheckBox();
+            this.useASCIICheckBox = new System.Windows.Forms.CheckBox();
             this.testButton = new System.Windows.Forms.Button();
             this.okButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
@@ -91,7 +91,7 @@ namespace PandaThanksBLL
             this.fontGroupBox.Controls.Add(this.label6);
             this.fontGroupBox.Controls.Add(this.backgroundPanel);
             this.fontGroupBox.Controls.Add(this.label5);
-            this.fontGroupBox.Controls.Add(this.foreColorAplha);
+            this.fontGroupBox.Controls.Add(this.foreColorAlpha);
             this.fontGroupBox.Controls.Add(this.label4);
             this.fontGroupBox.Controls.Add(this.foreColorPanel);
             this.fontGroupBox.Controls.Add(this.label3);
@@ -181,13 +181,13 @@ namespace PandaThanksBLL
             this.label4.Size = new System.Drawing.Size(41, 12);
             this.label4.Text = "透明度";
             // 
-            // foreColorAplha
+            // foreColorAlpha
             // 
-            this.foreColorAplha.Location = new System.Drawing.Point(165, 51);
-            this.foreColorAplha.Name = "foreColorAplha";
-            this.foreColorAplha.Size = new System.Drawing.Size(40, 21);
-            this.foreColorAplha.TabIndex = 3;
-            this.foreColorAplha.Text = "100";
+            this.foreColorAlpha.Location = new System.Drawing.Point(165, 51);
+            this.foreColorAlpha.Name = "foreColorAlpha";
+            this.foreColorAlpha.Size = new System.Drawing.Size(40, 21);
+            this.foreColorAlpha.TabIndex = 3;
+            this.foreColorAlpha.Text = "100";
             // 
             // label5
             // 
@@ -579,15 +579,15 @@ namespace PandaThanksBLL
             this.giftLimitLongzhuFlowerRadioButton.Text = "龙珠鲜花";
             this.giftLimitLongzhuFlowerRadioButton.UseVisualStyleBackColor = true;
             // 
-            // usUnicoideCheckbox
+            // useASCIICheckBox
             // 
-            this.usUnicoideCheckbox.AutoSize = true;
-            this.usUnicoideCheckbox.Location = new System.Drawing.Point(12, 588);
-            this.usUnicoideCheckbox.Name = "usUnicoideCheckbox";
-            this.usUnicoideCheckbox.Size = new System.Drawing.Size(102, 16);
-            this.usUnicoideCheckbox.TabIndex = 5;
-            this.usUnicoideCheckbox.Text = "使用ASCII编码";
-            this.usUnicoideCheckbox.UseVisualStyleBackColor = true;
+            this.useASCIICheckBox.AutoSize = true;
+            this.useASCIICheckBox.Location = new System.Drawing.Point(12, 588);
+            this.useASCIICheckBox.Name = "useASCIICheckBox";
+            this.useASCIICheckBox.Size = new System.Drawing.Size(102, 16);
+            this.useASCIICheckBox.TabIndex = 5;
+            this.useASCIICheckBox.Text = "使用ASCII编码";
+            this.useASCIICheckBox.UseVisualStyleBackColor = true;
             // 
             // testButton
             // 
@@ -629,7 +629,7 @@ namespace PandaThanksBLL
             this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.okButton);
             this.Controls.Add(this.testButton);
-            this.Controls.Add(this.usUnicoideCheckbox);
+            this.Controls.Add(this.useASCIICheckBox);
             this.Controls.Add(this.giftLimitGroupBox);
             this.Controls.Add(this.toolboxGroupBox);
             this.Controls.Add(this.thanksGroupBox);
@@ -663,7 +663,7 @@ namespace PandaThanksBLL
         private System.Windows.Forms.Label label3;
         public System.Windows.Forms.Panel foreColorPanel;
         private System.Windows.Forms.Label label4;
-        public System.Windows.Forms.TextBox foreColorAplha;
+        public System.Windows.Forms.TextBox foreColorAlpha;
         private System.Windows.Forms.Label label5;
         public System.Windows.Forms.Panel backgroundPanel;
         private System.Windows.Forms.Label label6;
@@ -702,7 +702,7 @@ namespace PandaThanksBLL
         private System.Windows.Forms.GroupBox giftLimitGroupBox;
         public System.Windows.Forms.RadioButton giftLimitNoneRadioButton;
         public System.Windows.Forms.RadioButton giftLimitLongzhuFlowerRadioButton;
-        public System.Windows.Forms.CheckBox usUnicoideCheckbox;
+        public System.Windows.Forms.CheckBox useASCIICheckBox;
         private System.Windows.Forms.Button testButton;
         private System.Windows.Forms.Button okButton;
         private System.Windows.Forms.Button cancelButton;

@@ -105,7 +105,7 @@ namespace PandaThanksBLL
             // 数字框 (confirm 里也按数字读取) 不是数字时不应用设置, 对话框保持打开
             int showSecond, showSize, alpha;
             if (!int.TryParse(showSecondTextBox.Text.Trim(), out showSecond) || !int.TryParse(showSizeTextBox.Text.Trim(), out showSize)
-                || !int.TryParse(foreColorAplha.Text, out alpha) || !int.TryParse(backGroundAlpha.Text, out alpha) || !int.TryParse(outLineAlpha.Text, out alpha))
+                || !int.TryParse(foreColorAlpha.Text, out alpha) || !int.TryParse(backGroundAlpha.Text, out alpha) || !int.TryParse(outLineAlpha.Text, out alpha))
             {
                 MessageBox.Show("显示秒数, 显示条数和透明度请填写数字");
                 return;
@@ -123,7 +123,7 @@ namespace PandaThanksBLL
                 PandaThanksBLL.saveFolderDir = toolboxFolderLabel.Text;
             }
             PandaThanksBLL.giftLimitMode = giftLimitLongzhuFlowerRadioButton.Checked ? GiftLimit.LONGZHU_FLOWER : GiftLimit.NONE;
-            PandaThanksBLL.isASCII = usUnicoideCheckbox.Checked;
+            PandaThanksBLL.isASCII = useASCIICheckBox.Checked;
 
             // 设置发给这个窗体所属的窗口
             PandaThanksBLL.confirm(PandaThanksBLL.blls.Find(b => b.form == this).hwnd);

@@ -22,7 +22,7 @@ namespace PandaThanksBLL.Tests
             Assert.Equal(-65536, f.foreColorPanel.BackColor.ToArgb());
             Assert.Equal(-65536, f.foreColorDialog.Color.ToArgb());
             Assert.Equal(36, f.sizeNumericUpDown.Value);
-            Assert.Equal("80", f.foreColorAplha.Text);
+            Assert.Equal("80", f.foreColorAlpha.Text);
             Assert.Equal(-16777216, f.backgroundPanel.BackColor.ToArgb());
             Assert.Equal("40", f.backGroundAlpha.Text);
             Assert.True(f.randomColorCheckBox.Checked);
