@@ -153,7 +153,7 @@ namespace PandaThanksBLL
                                     data.showString = data.showString.Replace("$gift$", data.giftName);
 
                                     //有时候机器人刷鲜花会导致服务器崩出错误
-                                    if (PandaThanksBLL.giftLimitMode == 31 && data.giftName == giftDict["flower"])
+                                    if (PandaThanksBLL.giftLimitMode == GiftLimit.LONGZHU_FLOWER && data.giftName == giftDict["flower"])
                                     {
                                         ToolboxForm.add2OutputList(data);
                                         continue;   

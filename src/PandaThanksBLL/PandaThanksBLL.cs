@@ -12,8 +12,8 @@ namespace PandaThanksBLL
     {
         private const int WM_COPYDATA = 0x004A;         //   定义消息常量
         private const int WM_MYMESSAGE = 0x400;
-        public const int WM_OPENASCII = 0x400 + 5;
-        public const int WM_CLOSEASCII = 0x400 + 6;
+        public const int WM_OPENASCII = WM_MYMESSAGE + 5;
+        public const int WM_CLOSEASCII = WM_MYMESSAGE + 6;
 
 
          [DllImport("User32.dll", EntryPoint = "SendMessage")]
@@ -320,7 +320,7 @@ namespace PandaThanksBLL
                     giftLimitMode = int.Parse(split[25].Trim());
                     switch (giftLimitMode)
                     {
-                        case 31:
+                        case GiftLimit.LONGZHU_FLOWER:
                             target.form.giftLimitLongzhuFlowerRadioButton.Checked = true;
                             break;
                         default:
