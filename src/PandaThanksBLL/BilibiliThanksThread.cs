@@ -104,9 +104,8 @@ namespace PandaThanksBLL
                             }
                             string remainValue = value.Substring(sn + (roomId + "}").Length);
                             value = value.Substring(0, sn + (roomId + "}").Length);
-                            Newtonsoft.Json.Linq.JObject jsonObj = null;
                             // 解析 json 数据
-                            jsonObj = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(value);
+                            Newtonsoft.Json.Linq.JObject jsonObj = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(value);
                             Data data = new Data();
                             // 赠送礼物人昵称
                             data.userName = jsonObj["data"]["uname"].ToString();
@@ -164,12 +163,11 @@ namespace PandaThanksBLL
                             return true;
                         }
 
-                        int i2 = startOpen2;
-                        if (i2 >= 0)
+                        if (startOpen2 >= 0)
                         {
 
                             // 解析后续内容
-                            m = i2;
+                            m = startOpen2;
                             if (m < 0)
                             {
                                 return false;
@@ -186,10 +184,9 @@ namespace PandaThanksBLL
 
                             if (value.Contains("\"cmd\":\"DANMU_MSG\""))
                             {
-                                Newtonsoft.Json.Linq.JObject jsonObj = null;
-                                jsonObj = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(value);
-                                string chatContent = ((Newtonsoft.Json.Linq.JValue)jsonObj["info"][1]).ToString();
-                                String name = ((Newtonsoft.Json.Linq.JValue)jsonObj["info"][2][1]).ToString();
+                                Newtonsoft.Json.Linq.JObject jsonObj = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(value);
+                                string chatContent = jsonObj["info"][1].ToString();
+                                String name = jsonObj["info"][2][1].ToString();
 
                                 Data data = new Data();
                                 data.giftNumber = 0;
@@ -233,7 +230,7 @@ namespace PandaThanksBLL
                 }
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -245,8 +242,6 @@ namespace PandaThanksBLL
 
             try
             {
-                checkNothanksRecentTime = 0;
-
                 isRunning = true;
 
                 initDict();
@@ -290,7 +285,6 @@ namespace PandaThanksBLL
                 }
 
                 TcpClient server = new TcpClient(serverIp, port);
-                EndPoint endPoint = server.Client.RemoteEndPoint;
                 NetworkStream stream = server.GetStream();
                 if (stream != null)
                 {
@@ -426,7 +420,7 @@ namespace PandaThanksBLL
                         // 连接断开: 交给外层报错并重连
                         throw;
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         continue;
                     }
@@ -441,7 +435,7 @@ namespace PandaThanksBLL
                 {
                     PandaThanksBLL.Log(hwnd, e.ToString());
                 }
-                catch (Exception e1){ }
+                catch (Exception){ }
                 System.Threading.Thread.Sleep(3000);
                 // 期间已停止 (stop:) 就不再重连
                 if (isRunning)

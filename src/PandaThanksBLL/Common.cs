@@ -57,7 +57,7 @@ namespace Common
         /// <returns></returns>
         public static string GetTimeYYMMDDHHMMSSByDateTime(DateTime dt)
         {
-            return dt.ToLongDateString().ToString();
+            return dt.ToLongDateString();
         }
         /// <summary>
         /// 将时间戳转换为年月日
@@ -66,7 +66,7 @@ namespace Common
         public static string GetTimeYYMMDDHHMMSSByTimeStamp(long timeStamp)
         {
             DateTime dt = GetDateTimeByTimeStamp(timeStamp);
-            return dt.ToLongDateString().ToString() + " " + GetDateTimeByTimeStamp(timeStamp).ToLongTimeString().ToString();
+            return dt.ToLongDateString() + " " + GetDateTimeByTimeStamp(timeStamp).ToLongTimeString();
         }
 
         /// <summary>

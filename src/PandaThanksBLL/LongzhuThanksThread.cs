@@ -120,8 +120,7 @@ namespace PandaThanksBLL
                         if (resultLength != resultString.Length)
                         {
                             resultString = resultString.Substring(0, resultString.Length - 1);
-                            JObject infoResource = null;
-                            infoResource = (JObject)JsonConvert.DeserializeObject(resultString);
+                            JObject infoResource = (JObject)JsonConvert.DeserializeObject(resultString);
                             count = int.Parse(infoResource["count"].ToString());
                             next = int.Parse(infoResource["next"].ToString());
                             from = int.Parse(infoResource["from"].ToString());
@@ -195,7 +194,7 @@ namespace PandaThanksBLL
                                     PandaThanksBLL.SetCurrentStr(hwnd, "Msgs: " + content);
                                 }
                             }
-                            catch (Exception ex) { }
+                            catch (Exception) { }
                         }
                         ArrayList showList = new ArrayList();
                         ArrayList removeList = new ArrayList();
@@ -260,7 +259,7 @@ namespace PandaThanksBLL
                         }
                         if(!isRunning) break;
                     }
-                    catch (Exception ex) {}
+                    catch (Exception) {}
                 }
                 }
                 else
@@ -278,7 +277,7 @@ namespace PandaThanksBLL
                 {
                     PandaThanksBLL.Log(hwnd, ex.ToString());
                 }
-                catch (Exception e) { };
+                catch (Exception) { }
             }
         }
     }

@@ -232,7 +232,7 @@ namespace PandaThanksBLL
                     String hwndStr = command.Substring("ShowForm:".Length);
                     int hwnd = int.Parse(hwndStr);
                     bool isHas = false;
-                    BLLForm target = new BLLForm();
+                    BLLForm target = null;
                     foreach (BLLForm bll in blls)
                     {
                         if (bll.hwnd == hwnd)
@@ -263,7 +263,7 @@ namespace PandaThanksBLL
                     String subcmd = command.Substring("Set:".Length);
                     String[] split = subcmd.Split(new string[] { "{|}" }, StringSplitOptions.None);
                     int hwnd = int.Parse(split[0]);
-                    BLLForm target = new BLLForm();
+                    BLLForm target = null;
                     bool isHas = false;
                     foreach (BLLForm bll in blls)
                     {

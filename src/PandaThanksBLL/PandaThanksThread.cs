@@ -273,11 +273,10 @@ namespace PandaThanksBLL
                 string result = Common.Common.HttpGetConnectToServer(serverUrl);
                 JObject robj = null;
                 JObject receiveInfoRoot = null;
-                Random random = new Random();
                 robj = JsonConvert.DeserializeObject(result) as JObject;
                 receiveInfoRoot = (JObject)robj["data"];
                 JArray roomList = (JArray)robj["data"]["chat_addr_list"];
-                String[] hostAndPort = ((String)roomList[0]).ToString().Split(':');
+                String[] hostAndPort = ((String)roomList[0]).Split(':');
  
                 String hostIP = hostAndPort[0];
                 String port = hostAndPort[1];
@@ -287,8 +286,6 @@ namespace PandaThanksBLL
                 String ts = receiveInfoRoot["ts"].ToString();
 
                 TcpClient client = new TcpClient(hostIP, Int32.Parse(port));
-
-                EndPoint ep = client.Client.RemoteEndPoint;
 
                 NetworkStream stream = client.GetStream();
                 if (stream != null)

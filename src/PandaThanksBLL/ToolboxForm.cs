@@ -66,7 +66,7 @@ namespace PandaThanksBLL
                     Thread.Sleep(1000);
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
         }
 
         public delegate void UpdateResultTextBoxDelegate();
@@ -113,14 +113,14 @@ namespace PandaThanksBLL
                                     fStream.Close();
                                     outputString = "";
                                 }
-                                catch (Exception ex) { }
+                                catch (Exception) { }
                             }
                         }
                         outputList.RemoveAt(i--);
                     }
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
         }
 
         private void ToolboxForm_FormClosed(object sender, FormClosedEventArgs e)
