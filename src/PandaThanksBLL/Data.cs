@@ -17,7 +17,7 @@ namespace PandaThanksBLL
         public string giftName; //礼物的名字
         public int giftNumber;  //礼物-赠送的个数
         public long sendTime;    //赠送礼物的时间,时间戳(当前为接受到数据包的时间，而不是赠送者的账号发送的时间)
-        public string showString;   //最后用于显示的字符|串
+        public string showString;   //最后用于显示的字符串
         public bool isShowed;   // 是否已经显示过了，修改时间戳为当前时间
         public string extraCheck; // 附加的检查主键，例如: 斗鱼鱼翅倍数
         public int multi;  // 倍数

@@ -160,7 +160,7 @@ namespace PandaThanksBLL
 
                                     ToolboxForm.add2OutputList(data);
 
-                                    //光标加入多连缀
+                                    //连续赠送相同礼物时加上倍数
                                     ArrayList tmpList = new ArrayList(ControlBLL.list);
                                         for (int j = tmpList.Count - 1; j >= 0; j-- )
                                         {

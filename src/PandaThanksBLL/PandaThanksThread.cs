@@ -132,7 +132,7 @@ namespace PandaThanksBLL
 
                             rinfo.giftNumber = int.Parse(giftObj["data"]["content"]["count"].ToString());
 
-                            // 假想种获取
+                            // 随机获取一个感谢词
                             rinfo.showString = ControlBLL.getRandomThanksString(thanksString, "");
                             rinfo.showString = rinfo.showString.Replace("$sender$", rinfo.userName);
                             rinfo.showString = rinfo.showString.Replace("$num$", rinfo.giftNumber.ToString());
@@ -212,7 +212,7 @@ namespace PandaThanksBLL
                   
                     d.giftNumber = int.Parse(robj["data"]["content"].ToString());
 
-                    // 假想种获取
+                    // 随机获取一个感谢词
                     d.showString = ControlBLL.getRandomThanksString(thanksString, "");
                     d.showString = d.showString.Replace("$sender$", d.userName);
                     d.showString = d.showString.Replace("$num$", d.giftNumber.ToString());
