@@ -18,6 +18,8 @@ namespace PandaThanksBLL.Tests
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
         private readonly Process process;
         private readonly List<string> lines = new List<string>();
+        // 启动前已经显示的窗口 (如测试进程自己留下的窗体), 按回车时跳过
+        private readonly string[] windowsBefore = visibleWindows();
 
         public ProgramProcess(string exe, string arguments, string httpProxy)
         {
@@ -94,14 +96,14 @@ namespace PandaThanksBLL.Tests
         }
 
         /// <summary>
-        /// 在显示出来的对话框上按回车 (它的 AcceptButton), 直到输出里出现 text
+        /// 在这个进程显示出来的对话框上按回车 (它的 AcceptButton), 直到输出里出现 text
         /// </summary>
         public bool PressReturnUntil(string text)
         {
             for (int i = 0; i < 40 && !Has(text); i++)
             {
-                string window = run("xdotool", "search --onlyvisible --name .").Split('\n')[0].Trim();
-                if (window.Length > 0)
+                string window = visibleWindows().Except(windowsBefore).FirstOrDefault();
+                if (window != null)
                 {
                     run("xdotool", "windowfocus " + window);
                     run("xdotool", "key Return");
@@ -109,6 +111,11 @@ namespace PandaThanksBLL.Tests
                 Thread.Sleep(500);
             }
             return Has(text);
+        }
+
+        private static string[] visibleWindows()
+        {
+            return run("xdotool", "search --onlyvisible --name .").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private static string run(string file, string arguments)
